@@ -72,7 +72,7 @@ namespace UnityEngine
         public string name, tag;
         public bool activeSelf = true;
 
-        // A prefab (inPlay false) is only copied, never updated, found or collided with.
+        // A prefab (inPlay false) is only copied: never updated, found or hit.
         public GameObject(string name, bool inPlay = true)
         {
             this.name = name;

@@ -13,7 +13,7 @@ public class GameTests
     static Level level;
     static Transform Me => GameObject.FindGameObjectWithTag("Player").transform;
 
-    // Runs the program on typed input, with the statics of a new process; the scene stays.
+    // Runs the program on typed input from a new process's statics; the scene stays.
     static string Start(string input = "", bool clear = false)
     {
         UI.inMenu = true;
@@ -31,7 +31,7 @@ public class GameTests
         return output.ToString();
     }
 
-    // A copy of one of the level's prefabs put in play at x, y; a platform stays where it is put.
+    // A copy of a level prefab in play at x, y; platforms stay where they are put.
     static GameObject Spawn(string prefab, float x, float y)
     {
         var copy = Object.Instantiate(level.platforms.Concat(level.powerups).First(p => p.name == prefab), new Vector3(x, y, 0), default);
@@ -130,6 +130,7 @@ public class GameTests
 
         GameOver();
         var stopped = Me.position;
+        Assert.InRange(stopped.y, Player.Score * 6 - 13, Player.Score * 6 - 12);
         Assert.EndsWith($"| shown Retry EndGameBox Score:\"Score: {Player.Score}\"", Program.Command("0 10"));
         Assert.Equal(stopped, Me.position);
     }
@@ -150,8 +151,8 @@ public class GameTests
     {
         Start();
         int powerUps = 0;
-        for (int i = 0; i < 60; i++) {
-            Player.isBig = i < 20;
+        for (int i = 0; i < 100; i++) {
+            Player.isBig = i < 50;
             float y = level.transform.position.y;
             Me.position = new Vector3(0, y - 6, 0);
             Program.Command("");
@@ -172,7 +173,7 @@ public class GameTests
         Start(clear: true);
         var moving = Spawn("Moving", 0, 6).transform;
         var still = Spawn("Static", 0, 12).transform;
-        var random = Object.Instantiate(level.platforms[0], new Vector3(0, 18, 0), default).transform; // randomStartPosition on
+        var random = Object.Instantiate(level.platforms[0], new Vector3(0, 18, 0), default).transform;
         var xs = new List<float>();
         for (int i = 0; i < 800; i++, xs.Add(moving.position.x)) Program.Command("");
         Assert.True(xs.Min() is < -7.9f and > -8.1f && xs.Max() is > 7.9f and < 8.1f);
