@@ -26,7 +26,7 @@ public class GameTests
         Program.Main();
         level = GameObject.Find("Level").GetComponent<Level>();
         // clear leaves only the ground of what the level has.
-        foreach (var g in GameObject.inPlay.Where(g => clear && g.name is not ("Ground" or "Player") && (g.GetComponent<Level>() || g.GetComponent<Collider>())).ToList())
+        if (clear) foreach (var g in GameObject.inPlay.Where(g => g.name is not ("Ground" or "Player") && (g.GetComponent<Level>() || g.GetComponent<Collider>())).ToList())
             Object.Destroy(g);
         return output.ToString();
     }
@@ -222,7 +222,7 @@ public class GameTests
         Program.Command("");
         Assert.Equal(2.5f * 18 * Time.deltaTime, Me.position.y - y, 3);
         Assert.True(Me.localScale.y > 1.2f);
-        while (Player.isPowerJump) Program.Command("");
+        for (int i = 0; i < 60 && Player.isPowerJump; i++) Program.Command("");
         y = Me.position.y;
         Program.Command("");
         Assert.Equal((0.5f * 18 - 20 * Time.deltaTime) * Time.deltaTime, Me.position.y - y, 3);
