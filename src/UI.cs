@@ -52,7 +52,7 @@ public class UI : MonoBehaviour
 
     public void Retry() {
         inMenu = true;
-        UI.gameOver = false;
+        gameOver = false;
         // Timers are left as they are; clearing the flags alone stops the effects.
         Player.Score = 0;
         Player.isSlowMo = false;
